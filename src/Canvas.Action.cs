@@ -1486,7 +1486,7 @@ namespace DraviNia
                 if (this.CanvasBackgroundImage != null)
                 {
                     //右移、下移控管，這邊我訂文件左上角為0,0，所以x一次往右加
-                    _TargetGraphic.DrawImage(this.CanvasBackgroundImage, new RectangleF(this.CanvasBackgroundImageX, this.CanvasBackgroundImageY, this.CanvasBackgroundImage.Width * this.CanvasBackgroundImageScale, this.CanvasBackgroundImage.Height * this.CanvasBackgroundImageScale), new RectangleF(0, 0, this.CanvasBackgroundImage.Width, this.CanvasBackgroundImage.Height), GraphicsUnit.Point);
+                    _TargetGraphic.DrawImage(this.CanvasBackgroundImage, new RectangleF(this.CanvasBackgroundImageX, this.CanvasBackgroundImageY, this.CanvasBackgroundImage.Width * this.CanvasBackgroundImageScale, this.CanvasBackgroundImage.Height * this.CanvasBackgroundImageScale), new RectangleF(0, 0, this.CanvasBackgroundImage.Width, this.CanvasBackgroundImage.Height), GraphicsUnit.Pixel);
                 }
                 #endregion
 

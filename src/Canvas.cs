@@ -190,7 +190,7 @@ namespace DraviNia
             public string CanvasDateTimeFormat { get; set; }
 
             [System.ComponentModel.Description("Set the location of the legend")]
-            [System.ComponentModel.DefaultValue(typeof(Point), "-1,0")]
+            [System.ComponentModel.DefaultValue(typeof(Point), "0,-1")]
             [System.ComponentModel.DisplayName("Legend Location")]
             [System.ComponentModel.Category("Legend")]
             [System.ComponentModel.RefreshProperties(System.ComponentModel.RefreshProperties.All)]
