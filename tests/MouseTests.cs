@@ -16,18 +16,18 @@ namespace DraviNia.Tests
             int _Selected = 0;
             _Canvas.UnitSelected += delegate { _Selected++; };
 
-            _Canvas.Down(60, 60);
+            _Canvas.PressAt(60, 60);
             Assert.Equal(new[] { _B }, _Canvas.GetSelectedUnitCollection());
             Assert.Equal(1, _Selected);
-            _Canvas.Up(60, 60);
+            _Canvas.ReleaseAt(60, 60);
 
-            _Canvas.Down(300, 300);
+            _Canvas.PressAt(300, 300);
             Assert.Empty(_Canvas.GetSelectedUnitCollection());
-            _Canvas.Move(120, 120);
+            _Canvas.MoveTo(120, 120);
             Assert.Equal(new[] { _B }, _Canvas.GetSelectedUnitCollection());
-            _Canvas.Move(20, 20);
+            _Canvas.MoveTo(20, 20);
             Assert.Equal(new[] { _B, _A }, _Canvas.GetSelectedUnitCollection());
-            _Canvas.Up(20, 20);
+            _Canvas.ReleaseAt(20, 20);
         }
 
         [Fact]
@@ -43,10 +43,10 @@ namespace DraviNia.Tests
             _Canvas.ItemMoving += delegate { _Moving++; };
             _Canvas.ItemLocationChanged += delegate { _Moved++; };
 
-            _Canvas.Down(30, 30);
-            _Canvas.Move(35, 32);
-            _Canvas.Move(40, 35);
-            _Canvas.Up(40, 35);
+            _Canvas.PressAt(30, 30);
+            _Canvas.MoveTo(35, 32);
+            _Canvas.MoveTo(40, 35);
+            _Canvas.ReleaseAt(40, 35);
 
             Assert.Equal(new PointF(20, 15), _A.CanvasLocation);
             Assert.Equal(new PointF(100, 10), _B.CanvasLocation);
@@ -65,18 +65,18 @@ namespace DraviNia.Tests
             _Canvas.ItemSizing += delegate { _Sizing++; };
             _Canvas.ItemSizeChanged += delegate { _Sized++; };
 
-            _Canvas.Down(197, 125);
-            _Canvas.Move(247, 125);
+            _Canvas.PressAt(197, 125);
+            _Canvas.MoveTo(247, 125);
             Assert.Equal(new RectangleF(100, 100, 147, 50), _Unit.CanvasArea);
-            _Canvas.Move(50, 125);
+            _Canvas.MoveTo(50, 125);
             Assert.Equal(new RectangleF(100, 100, 1, 50), _Unit.CanvasArea);
-            _Canvas.Up(50, 125);
+            _Canvas.ReleaseAt(50, 125);
 
             Assert.Equal(2, _Sizing);
             Assert.Equal(1, _Sized);
 
-            _Canvas.Down(103, 125);
-            _Canvas.Move(150, 125);
+            _Canvas.PressAt(103, 125);
+            _Canvas.MoveTo(150, 125);
             Assert.Equal(new RectangleF(100, 100, 1, 50), _Unit.CanvasArea);
         }
 
@@ -88,8 +88,8 @@ namespace DraviNia.Tests
             _Unit.KeepProportion = true;
             _Canvas.AddSelectedUnit(_Unit);
 
-            _Canvas.Down(197, 97);
-            _Canvas.Move(300, 180);
+            _Canvas.PressAt(197, 97);
+            _Canvas.MoveTo(300, 180);
 
             Assert.Equal(new SizeF(300, 150), _Unit.CanvasSize);
         }
@@ -103,8 +103,8 @@ namespace DraviNia.Tests
             var _Units = new[] { _Canvas.Add(0, 0, 10, 10), _Canvas.Add(20, 10, 40, 20), _Canvas.Add(90, 40, 10, 10) };
             foreach (var _Unit in _Units) _Canvas.AddSelectedUnit(_Unit);
 
-            _Canvas.Down(pHandleX, 25);
-            _Canvas.Move(pToX, 25);
+            _Canvas.PressAt(pHandleX, 25);
+            _Canvas.MoveTo(pToX, 25);
 
             Assert.Equal(new RectangleF(pX, 10, pWidth, 20), _Units[1].CanvasArea);
         }
@@ -116,7 +116,7 @@ namespace DraviNia.Tests
             _Canvas.Add(10, 10, 50, 50);
             _Canvas.Setting.CanvasMode = Canvas.Mode.Readonly;
 
-            _Canvas.Down(20, 20);
+            _Canvas.PressAt(20, 20);
 
             Assert.Empty(_Canvas.GetSelectedUnitCollection());
         }
@@ -134,16 +134,16 @@ namespace DraviNia.Tests
             _Canvas.ItemClicked += (s, e) => _Clicked = e;
             _Canvas.ItemHover += (s, e) => _Hover = e;
 
-            _Canvas.Down(15, 15);
+            _Canvas.PressAt(15, 15);
             Assert.Same(_Unit, _Clicked.Drawing);
             Assert.Same(_Cell, _Clicked.Cell);
             Assert.Empty(_Canvas.GetSelectedUnitCollection());
 
-            _Canvas.Move(15, 15);
+            _Canvas.MoveTo(15, 15);
             Assert.Same(_Cell, _Hover.Cell);
             Assert.Equal(Cursors.Hand, _Hover.Cursor);
 
-            _Canvas.Move(50, 50);
+            _Canvas.MoveTo(50, 50);
             Assert.Same(_Unit, _Hover.Drawing);
             Assert.Null(_Hover.Cell);
             Assert.NotEqual(Cursors.Hand, _Canvas.Cursor);
@@ -159,16 +159,16 @@ namespace DraviNia.Tests
                 _Canvas.Size = new Size(1200, 900);
                 _Canvas.ControlMovingMode = true;
 
-                _Canvas.Down(300, 200);
-                _Canvas.Move(310, 195);
+                _Canvas.PressAt(300, 200);
+                _Canvas.MoveTo(310, 195);
                 Assert.Equal(new Point(-90, -55), _Canvas.Location);
-                _Canvas.Move(600, 195);
+                _Canvas.MoveTo(600, 195);
                 Assert.Equal(new Point(0, -60), _Canvas.Location);
-                _Canvas.Move(-1000, 1000);
+                _Canvas.MoveTo(-1000, 1000);
                 Assert.Equal(new Point(-400, 0), _Canvas.Location);
 
                 _Canvas.CancelControlMoving();
-                _Canvas.Move(0, 0);
+                _Canvas.MoveTo(0, 0);
                 Assert.Equal(new Point(-400, 0), _Canvas.Location);
 
                 _Canvas.Size = new Size(1200, 500);

@@ -14,17 +14,17 @@ namespace DraviNia.Tests
             Size = new Size(pWidth, pHeight);
         }
 
-        public void Down(int pX, int pY)
+        public void PressAt(int pX, int pY)
         {
             OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, pX, pY, 0));
         }
 
-        public void Move(int pX, int pY)
+        public void MoveTo(int pX, int pY)
         {
             OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, pX, pY, 0));
         }
 
-        public void Up(int pX, int pY)
+        public void ReleaseAt(int pX, int pY)
         {
             OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, pX, pY, 0));
         }
