@@ -771,8 +771,8 @@ namespace DraviNia
             //如果已選取項目多於二個，申請重新改變
             if (_SelectedDrawingCollection.Count >= 2)
             {
-                //點擊選取區，不理會重新選取範圍
-                if (_Rect.IntersectsWith(this.GetSelectedArea())) return;
+                //點擊選取區，不理會重新選取範圍；按住Ctrl時仍可加入或取消選取
+                if (ModifierKeys != Keys.Control && _Rect.IntersectsWith(this.GetSelectedArea())) return;
 
                 int _HitCounter = 0;
                 foreach (Unit.Drawing _SelUnit in _SelectedDrawingCollection)
@@ -1187,7 +1187,7 @@ namespace DraviNia
         public void InvalidateOptimized(bool pSelectedAreaOnly = false)
         {
             if (StopInvalidate) return;
-            this.Invalidate(GetRedrawAreaUnitOnly(pSelectedAreaOnly));
+            using (Region _Region = GetRedrawAreaUnitOnly(pSelectedAreaOnly)) this.Invalidate(_Region);
         }
         #endregion
 
@@ -1480,7 +1480,7 @@ namespace DraviNia
                     // Color equality also compares named-colour state, so only Color.Transparent
                     // itself skips the fill; a zero-alpha colour made with FromArgb is still
                     // filled.
-                    _TargetGraphic.FillRectangle(new SolidBrush(this.CanvasBackgroundColor), _Area);
+                    using (var _Brush = new SolidBrush(this.CanvasBackgroundColor)) _TargetGraphic.FillRectangle(_Brush, _Area);
                 }
 
                 if (this.CanvasBackgroundImage != null)
@@ -1542,11 +1542,12 @@ namespace DraviNia
                         Pen _Pen = new Pen(SelectionColor, 1);
                         _Pen.DashPattern = new float[] { 3, 5 };
                         _TargetGraphic.DrawRectangle(_Pen, _SelectedArea.X, _SelectedArea.Y, _SelectedArea.Width, _SelectedArea.Height);
+                        _Pen.Dispose();
                         var _Rect = GenerateNodes(_SelectedArea).Values.ToList();
                         _Rect.ForEach(delegate (RectangleF _Rect1)
                         {
-                            _TargetGraphic.FillRectangle(new SolidBrush(this.SelectionCornerColor), _Rect1);
-                            _TargetGraphic.DrawRectangle(new Pen(this.SelectionCornerColor), _Rect1.X, _Rect1.Y, _Rect1.Width, _Rect1.Height);
+                            using (var _Brush = new SolidBrush(this.SelectionCornerColor)) _TargetGraphic.FillRectangle(_Brush, _Rect1);
+                            using (var _CornerPen = new Pen(this.SelectionCornerColor)) _TargetGraphic.DrawRectangle(_CornerPen, _Rect1.X, _Rect1.Y, _Rect1.Width, _Rect1.Height);
                         });
                     }
                     #endregion
@@ -1558,6 +1559,7 @@ namespace DraviNia
                         Pen _Pen = new Pen(Color.DarkGray, 1);
                         _Pen.DashStyle = DashStyle.Dash;
                         _TargetGraphic.DrawRectangle(_Pen, _DownPointRect.X, _DownPointRect.Y, _DownPointRect.Width, _DownPointRect.Height);
+                        _Pen.Dispose();
                     }
                     #endregion
 
@@ -1576,12 +1578,14 @@ namespace DraviNia
 
                             if (_Count == 0)
                             {
+                                _Pen.Dispose();
                                 _Pen = new Pen(this.SelectionColor, 1);
                                 _Pen.DashPattern = new float[] { 3, 5 };
                             }
                             _Count++;
 
                             _TargetGraphic.DrawRectangle(_Pen, _Unit.CanvasArea.X - _Gap, _Unit.CanvasArea.Y - _Gap, _Unit.CanvasArea.Width + (_Gap * 2), _Unit.CanvasArea.Height + (_Gap * 2));
+                            _Pen.Dispose();
                         });
                     }
                     #endregion
@@ -1621,7 +1625,7 @@ namespace DraviNia
                 // top-left at the image's own size.
                 if (_Unit.Locked && this._SelectedDrawingCollection.Contains(_Unit))
                 {
-                    _TargetGraphic.DrawImage(Properties.Resources.locked59, new System.Drawing.Rectangle(System.Drawing.Point.Round(_Unit.CanvasArea.Location), Properties.Resources.locked59.Size));
+                    using (var _Locked = Properties.Resources.locked59) _TargetGraphic.DrawImage(_Locked, new System.Drawing.Rectangle(System.Drawing.Point.Round(_Unit.CanvasArea.Location), _Locked.Size));
                 }
             }
 
