@@ -465,7 +465,7 @@ namespace DraviNia
                 _SortedSelectedList[_Index.ToString()] = _Unit;
             });
 
-            var _ResultCollection = _SortedSelectedList.OrderBy(_Unit => int.Parse(_Unit.Key)).Select(_Unit => _Unit.Value);
+            var _ResultCollection = _SortedSelectedList.OrderBy(_Pair => int.Parse(_Pair.Key)).Select(_Pair => _Pair.Value);
             return _ResultCollection.ToList();
         }
 
@@ -642,8 +642,8 @@ namespace DraviNia
             DraviNia.Unit.Cell _Return = null;
 
             // The first item in stacking order, bottom first, that holds a matching cell wins.
-            IEnumerable<DraviNia.Unit.Drawing> _SelecteDrawingCollection = _DrawingCollection.Where(_Drawing => string.Compare(_Drawing.CanvasKey, pDrawingKey, pIgnoreCase) == 0);
-            foreach (DraviNia.Unit.Drawing _Drawing in _SelecteDrawingCollection)
+            IEnumerable<DraviNia.Unit.Drawing> _MatchedDrawingCollection = _DrawingCollection.Where(_Drawing => string.Compare(_Drawing.CanvasKey, pDrawingKey, pIgnoreCase) == 0);
+            foreach (DraviNia.Unit.Drawing _Drawing in _MatchedDrawingCollection)
             {
                 IEnumerable<DraviNia.Unit.Cell> _Cells = _Drawing.CellList.Where(_Cell => string.Compare(_Cell.Key, pCellKey, pIgnoreCase) == 0).Select(_Cell => _Cell.Value);
                 if (_Cells.Count() > 0)
@@ -775,16 +775,14 @@ namespace DraviNia
                 if (ModifierKeys != Keys.Control && _Rect.IntersectsWith(this.GetSelectedArea())) return;
 
                 int _HitCounter = 0;
-                foreach (Unit.Drawing _SelUnit in _SelectedDrawingCollection)
+                foreach (Unit.Drawing _Unit in _SelectedDrawingCollection)
                 {
-                    Unit.Drawing _Unit = _SelUnit;
                     if (_Rect.IntersectsWith(_Unit.CanvasArea)) _HitCounter++;
                 }
                 if (_SelectedDrawingCollection.Count >= 2 && ModifierKeys == Keys.Control)
                 {
-                    foreach (Unit.Drawing _SelUnit in _SelectedDrawingCollection)
+                    foreach (Unit.Drawing _Unit in _SelectedDrawingCollection)
                     {
-                        Unit.Drawing _Unit = _SelUnit;
                         if (_Rect.IntersectsWith(_Unit.CanvasArea))
                         {
                             _SelectedDrawingCollection.Remove(_Unit);
@@ -802,9 +800,8 @@ namespace DraviNia
             // Walks from the top so only the topmost item under the pointer is picked.
             var _Temp = _DrawingCollection.ToList();
             _Temp.Reverse();
-            foreach (Unit.Drawing _SelUnit1 in _Temp)
+            foreach (Unit.Drawing _Unit in _Temp)
             {
-                Unit.Drawing _Unit = _SelUnit1;
                 if (_Rect.IntersectsWith(_Unit.CanvasArea))
                 {
                     if (!_SelectedDrawingCollection.Contains(_Unit)) _SelectedDrawingCollection.Add(_Unit);
@@ -942,7 +939,7 @@ namespace DraviNia
                 // Distance since the last processed point, not since the press, because _DownPoint
                 // is advanced below. Example: reference (100,100) and pointer (105,98) move every
                 // unlocked item by (5,-2).
-                var _NewPoint = new PointF(e.X - _DownPoint.X, e.Y - _DownPoint.Y);
+                var _Offset = new PointF(e.X - _DownPoint.X, e.Y - _DownPoint.Y);
                 var _CurrentPoint = PointF.Empty;
                 _CurrentPoint = e.Location;
 
@@ -955,8 +952,8 @@ namespace DraviNia
                         if (_Unit.Locked) return;
 
                         var _NewRectf = _Unit.CanvasArea;
-                        _NewRectf.X += _NewPoint.X;
-                        _NewRectf.Y += _NewPoint.Y;
+                        _NewRectf.X += _Offset.X;
+                        _NewRectf.Y += _Offset.Y;
                         _Unit.CanvasLocation = _NewRectf.Location;
                     });
                     _ItemMoved = true;
@@ -1155,11 +1152,11 @@ namespace DraviNia
                 var _Table = GenerateNodes(_SelectedArea);
                 // The first handle the 1x1 probe touches wins, so with overlapping handles the
                 // result follows the table's enumeration order.
-                foreach (var _Direction1 in _Table.Keys.ToList())
+                foreach (var _NodeDirection in _Table.Keys)
                 {
-                    if (pPoint.IntersectsWith(_Table[_Direction1]))
+                    if (pPoint.IntersectsWith(_Table[_NodeDirection]))
                     {
-                        _Direction = _Direction1;
+                        _Direction = _NodeDirection;
                         break;
                     }
                 }
@@ -1514,10 +1511,10 @@ namespace DraviNia
                 }
 
                 //default layer
-                var _CollectionList1 = this.GetUnitCollection("", false, true);
+                var _NoLayerCollectionList = this.GetUnitCollection("", false, true);
                 // Items with an empty LayerKey are drawn after all layers, on top. An item whose
                 // LayerKey names no layer in the list is drawn by neither loop.
-                _CollectionList1.ForEach(delegate (Unit.Drawing _Unit)
+                _NoLayerCollectionList.ForEach(delegate (Unit.Drawing _Unit)
                 {
                     var _Locked = _Unit.Locked;
                     if (!pDrawSelection) _Unit.Locked = false;
@@ -1543,11 +1540,11 @@ namespace DraviNia
                         _Pen.DashPattern = new float[] { 3, 5 };
                         _TargetGraphic.DrawRectangle(_Pen, _SelectedArea.X, _SelectedArea.Y, _SelectedArea.Width, _SelectedArea.Height);
                         _Pen.Dispose();
-                        var _Rect = GenerateNodes(_SelectedArea).Values.ToList();
-                        _Rect.ForEach(delegate (RectangleF _Rect1)
+                        var _Nodes = GenerateNodes(_SelectedArea).Values.ToList();
+                        _Nodes.ForEach(delegate (RectangleF _Node)
                         {
-                            using (var _Brush = new SolidBrush(this.SelectionCornerColor)) _TargetGraphic.FillRectangle(_Brush, _Rect1);
-                            using (var _CornerPen = new Pen(this.SelectionCornerColor)) _TargetGraphic.DrawRectangle(_CornerPen, _Rect1.X, _Rect1.Y, _Rect1.Width, _Rect1.Height);
+                            using (var _Brush = new SolidBrush(this.SelectionCornerColor)) _TargetGraphic.FillRectangle(_Brush, _Node);
+                            using (var _CornerPen = new Pen(this.SelectionCornerColor)) _TargetGraphic.DrawRectangle(_CornerPen, _Node.X, _Node.Y, _Node.Width, _Node.Height);
                         });
                     }
                     #endregion
@@ -1654,22 +1651,22 @@ namespace DraviNia
         {
             // A Paint that arrives while another is in progress, for example through a handler
             // that pumps messages, is dropped.
-            if (_Drawing) return;
+            if (_Painting) return;
 
-            _Drawing = true;
+            _Painting = true;
             DrawCanvasPaint(e);
-            _Drawing = false;
+            _Painting = false;
         }
-        private bool _Drawing = false;
+        private bool _Painting = false;
         private void StartDrawCanvasPaint(System.Windows.Forms.PaintEventArgs e)
         {
             // Invoke runs the paint on the UI thread and blocks until it finishes; it does not
-            // check the _Drawing guard first.
+            // check the _Painting guard first.
             this.Invoke((System.Action)(() =>
             {
-                _Drawing = true;
+                _Painting = true;
                 DrawCanvasPaint(e);
-                _Drawing = false;
+                _Painting = false;
             }));
         }
         private void DrawCanvasPaint(System.Windows.Forms.PaintEventArgs e)
@@ -1712,11 +1709,11 @@ namespace DraviNia
             var _Object = Clipboard.GetDataObject();
             // Returns null when the clipboard holds nothing of this type, and then nothing is
             // pasted.
-            object _Copyied = _Object.GetData(typeof(List<Unit.Drawing>));
+            object _Copied = _Object.GetData(typeof(List<Unit.Drawing>));
 
-            if (_Copyied != null)
+            if (_Copied != null)
             {
-                var _MemoryUnit = _Copyied as List<Unit.Drawing>;
+                var _MemoryUnit = _Copied as List<Unit.Drawing>;
                 _MemoryUnit.ForEach(delegate (Unit.Drawing _Unit)
                 {
                     // Each pasted item is centred and unselected, so copied positions are not

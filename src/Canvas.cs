@@ -400,12 +400,12 @@ namespace DraviNia
             /// Carries the control's current cursor, so a handler that leaves Cursor alone keeps
             /// the cursor unchanged.
             /// </summary>
-            public ItemClickedArgs(Unit.Drawing pDrawing, Unit.Cell pCell, MouseEventArgs e, System.Windows.Forms.Cursor Cursor)
+            public ItemClickedArgs(Unit.Drawing pDrawing, Unit.Cell pCell, MouseEventArgs e, System.Windows.Forms.Cursor pCursor)
             {
                 Drawing = pDrawing;
                 Cell = pCell;
                 Args = e;
-                this.Cursor = Cursor;
+                this.Cursor = pCursor;
             }
         }
         #endregion
