@@ -940,8 +940,7 @@ namespace DraviNia
                 // is advanced below. Example: reference (100,100) and pointer (105,98) move every
                 // unlocked item by (5,-2).
                 var _Offset = new PointF(e.X - _DownPoint.X, e.Y - _DownPoint.Y);
-                var _CurrentPoint = PointF.Empty;
-                _CurrentPoint = e.Location;
+                PointF _CurrentPoint = e.Location;
 
                 if (!_Sizing)
                 {
@@ -1222,9 +1221,7 @@ namespace DraviNia
                 _OriSelectedArea.Height -= (_SelectGapSize * 2);
 
                 //更新大小
-                var _Point = pCurrentPoint;
-
-                var _NewSelectedArea = ResizeNode(pDirection, _OriSelectedArea, _Point, _UnitMinSize, ref _MinWidth, ref _MinHeight);
+                var _NewSelectedArea = ResizeNode(pDirection, _OriSelectedArea, pCurrentPoint, _UnitMinSize, ref _MinWidth, ref _MinHeight);
                 // For a group only Shift keeps the ratio; the items' KeepProportion is not
                 // consulted.
                 if (ModifierKeys == Keys.Shift)
@@ -1235,8 +1232,6 @@ namespace DraviNia
                 // scales 1.5 and 1, and an item at (20,10,40,20) becomes (30,10,60,20).
                 var _WidthScale = _NewSelectedArea.Width / _OriSelectedArea.Width;
                 var _HeightScale = _NewSelectedArea.Height / _OriSelectedArea.Height;
-                var _DistanceXScale = (_NewSelectedArea.Left - _OriSelectedArea.Left) * _WidthScale;
-                var _DistanceYScale = (_NewSelectedArea.Top - _OriSelectedArea.Top) * _HeightScale;
 
                 _SelectedDrawingCollection.ForEach(delegate (Unit.Drawing _Unit)
                 {
@@ -1293,9 +1288,8 @@ namespace DraviNia
         private RectangleF KeepRatio(RectangleF pArea, Direction pDirection, float pWidth, float pHeight)
         {
             var _NewArea = pArea;
-            var _Ratio = 1.0f;
             // Ratio of the size before the drag, height over width.
-            _Ratio = pHeight / pWidth;
+            var _Ratio = pHeight / pWidth;
             // Side and corner handles let the width decide the height; top and bottom handles let
             // the height decide the width. Example: an original 200x100 dragged to 300x180 by the
             // bottom-right handle gives 300x150.
@@ -1502,10 +1496,7 @@ namespace DraviNia
                         // drawing and restored right after, so the output shows no lock state.
                         if (!pDrawSelection) _Unit.Locked = false;
 
-                        if (this.DrawAreaUnit(_TargetGraphic, ref _Area, _Unit, _Layer))
-                        {
-
-                        }
+                        this.DrawAreaUnit(_TargetGraphic, ref _Area, _Unit, _Layer);
                         _Unit.Locked = _Locked;
                     });
                 }
@@ -1519,10 +1510,7 @@ namespace DraviNia
                     var _Locked = _Unit.Locked;
                     if (!pDrawSelection) _Unit.Locked = false;
 
-                    if (this.DrawAreaUnit(_TargetGraphic, ref _Area, _Unit, null))
-                    {
-
-                    }
+                    this.DrawAreaUnit(_TargetGraphic, ref _Area, _Unit, null);
                     _Unit.Locked = _Locked;
                 });
 
