@@ -1529,11 +1529,15 @@ namespace DraviNia
                         _TargetGraphic.DrawRectangle(_Pen, _SelectedArea.X, _SelectedArea.Y, _SelectedArea.Width, _SelectedArea.Height);
                         _Pen.Dispose();
                         var _Nodes = GenerateNodes(_SelectedArea).Values.ToList();
-                        _Nodes.ForEach(delegate (RectangleF _Node)
+                        using (var _Brush = new SolidBrush(this.SelectionCornerColor))
+                        using (var _CornerPen = new Pen(this.SelectionCornerColor))
                         {
-                            using (var _Brush = new SolidBrush(this.SelectionCornerColor)) _TargetGraphic.FillRectangle(_Brush, _Node);
-                            using (var _CornerPen = new Pen(this.SelectionCornerColor)) _TargetGraphic.DrawRectangle(_CornerPen, _Node.X, _Node.Y, _Node.Width, _Node.Height);
-                        });
+                            _Nodes.ForEach(delegate (RectangleF _Node)
+                            {
+                                _TargetGraphic.FillRectangle(_Brush, _Node);
+                                _TargetGraphic.DrawRectangle(_CornerPen, _Node.X, _Node.Y, _Node.Width, _Node.Height);
+                            });
+                        }
                     }
                     #endregion
 
